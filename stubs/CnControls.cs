@@ -1,0 +1,2 @@
+// Stand-in for the CnControls touch-input asset: the namespace LevelManager's using names.
+namespace CnControls { }
