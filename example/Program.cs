@@ -154,7 +154,7 @@ public static class GameScenes
                 Engine.HeldKeys.Add(KeyCode.Escape);
                 Engine.Step(Frame);
                 Engine.HeldKeys.Remove(KeyCode.Escape);
-                return true;
+                break;
             case "wait":
                 for (int i = (int)Math.Round(float.Parse(words[1]) / Frame); i > 0 && !Engine.quit; i--) Engine.Step(Frame);
                 return true;

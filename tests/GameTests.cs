@@ -120,7 +120,7 @@ public class GameTests
     {
         Do("key escape");
         Assert.True(Shown("ExitDialog"));
-        Do("click MainMenu.PlayBtn", "key escape", "wait 0.02");
+        Do("click MainMenu.PlayBtn", "key escape");
         Assert.Equal("MainMenu", Scene);
         Play(1);
         Do("key escape");
