@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, Escape }
+    public enum KeyCode { Escape }
     public enum RuntimePlatform { Android }
     public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
@@ -55,7 +55,6 @@ namespace UnityEngine
         static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         public static int GetInt(string key, int defaultValue) { int v; return ints.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { ints[key] = value; }
-        public static void DeleteAll() { ints.Clear(); }
     }
 
     public static class Application
@@ -263,7 +262,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a script's method by name, public or not, as Unity's messages do.</summary>
-        public static void Call(object target, string methodName, params object[] args)
+        internal static void Call(object target, string methodName, params object[] args)
         {
             var m = target.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             if (m != null) m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : args, null);

@@ -14,7 +14,8 @@ public class GameTests
 {
     public GameTests()
     {
-        PlayerPrefs.DeleteAll();
+        Preferences.Instance.Level = 1;
+        Preferences.Instance.RemoveAds = 0;
         Engine.Log.Clear();
         Engine.quit = false;
         GameManager.Instance.SessionStatus = GameSession.NOT_STARTED;
