@@ -153,9 +153,9 @@ public class LevelManager : MonoBehaviour {
         if (usingBusSelection)
         {
             /// Getting the PlayerBus Selection Status
-            PlayerMain.transform.GetChild(BusSelection.vehcileNumber - 1).gameObject.SetActive(true);
-            PlayerMain.transform.GetChild(BusSelection.vehcileNumber - 1).position = Levels[Current - 1].SpawnPoint.position;
-            PlayerMain.transform.GetChild(BusSelection.vehcileNumber - 1).rotation = Levels[Current - 1].SpawnPoint.rotation;
+            PlayerMain.transform.GetChild(BusSelection.vehicleNumber - 1).gameObject.SetActive(true);
+            PlayerMain.transform.GetChild(BusSelection.vehicleNumber - 1).position = Levels[Current - 1].SpawnPoint.position;
+            PlayerMain.transform.GetChild(BusSelection.vehicleNumber - 1).rotation = Levels[Current - 1].SpawnPoint.rotation;
         }
         else
         {

@@ -25,7 +25,7 @@ public class GameTests
         PurchaseController.Instance.answersPaid = false;
         ConsoliAds.Instance.hideAds = false;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        BusSelection.vehcileNumber = 1;
+        BusSelection.vehicleNumber = 1;
         // As a finished level leaves them
         Time.timeScale = 0;
         AudioListener.pause = true;
@@ -411,7 +411,7 @@ public class GameTests
     [Fact]
     public void BusSelectionPlacesTheSelectedChild()
     {
-        BusSelection.vehcileNumber = 2;
+        BusSelection.vehicleNumber = 2;
         Engine.Scenes[3] = Tuple.Create("GamePlay", (Action)(() => { GameScenes.GamePlayScene(); Script<LevelManager>().usingBusSelection = true; }));
         Play(2, false);
         var bus = Player.transform.GetChild(1);
