@@ -383,7 +383,7 @@ public class LevelManager : MonoBehaviour {
     {
         // Disables every AudioSource found, including the FX source, so the FX source is
         // re-enabled afterwards to play the result clip.
-        allAudioSource = FindObjectsOfType<AudioSource>() as AudioSource[];
+        allAudioSource = FindObjectsOfType<AudioSource>();
 
         for (int i = 0; i < allAudioSource.Length; i++)
         {
