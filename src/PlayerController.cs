@@ -74,14 +74,14 @@ public class PlayerController : MonoBehaviour {
             EXP_cache.transform.parent = gameObject.transform;
             GameObject Smoke_cache = Instantiate(Smoke, transform.position + transform.forward * 2, transform.rotation);
             Smoke_cache.transform.parent = gameObject.transform;
-            foreach (GameObject cache in carPart)
+            foreach (GameObject part in carPart)
             {
                 // Parts are unparented so they fly free of the car. Each needs a MeshCollider and
                 // a Rigidbody.
-                cache.transform.parent = null;
-                cache.GetComponent<MeshCollider>().enabled = true;
-                cache.GetComponent<Rigidbody>().isKinematic = false;
-                cache.GetComponent<Rigidbody>().AddForce(Vector3.up * 3000 + Vector3.right * 3000);
+                part.transform.parent = null;
+                part.GetComponent<MeshCollider>().enabled = true;
+                part.GetComponent<Rigidbody>().isKinematic = false;
+                part.GetComponent<Rigidbody>().AddForce(Vector3.up * 3000 + Vector3.right * 3000);
 
             }
 
