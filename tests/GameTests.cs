@@ -57,7 +57,7 @@ public class GameTests
         Do("set LevelManager.Objectives 0", "click LevelManager.OnLevelCheck", "wait 2.1");
     }
 
-    // Jobs, in the order of JOBS.md
+    // What the player does, scene by scene
 
     [Fact]
     public void MenuOpensRunningWithAds()
@@ -309,7 +309,7 @@ public class GameTests
         Assert.Equal("CrashCamera", Script<PlayerController>().Camera.name);
     }
 
-    // The rules and branches the jobs rest on
+    // The rules and branches those rest on
 
     [Fact]
     public void RemovedAdsStayHiddenEverywhere()
